@@ -62,7 +62,7 @@ namespace Plants_vs_Zombies_Retro
 
         public void Load(Vector2 position)
         {
-            base.Load();
+            Load();
             pos = position;
         }
 

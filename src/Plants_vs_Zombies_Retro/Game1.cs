@@ -157,7 +157,7 @@ namespace Plants_vs_Zombies_Retro
                     {
                         if (z != null)
                         {
-                            if (z.boundingBox.Intersects(failTrigger))
+                            if (z.bAlive && z.boundingBox.Intersects(failTrigger))
                             {
                                 currentState = 3;
                                 GameReset();

@@ -39,6 +39,7 @@ namespace Plants_vs_Zombies_Retro
                         {
                             z.TakeDamage(10);
                             bAlive = false;
+                            break;
                         }
                     }
                 }

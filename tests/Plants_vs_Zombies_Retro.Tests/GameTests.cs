@@ -206,6 +206,12 @@ namespace Plants_vs_Zombies_Retro.Tests
             Assert.False(sunflower.bAlive);
             Assert.Equal(200, wallnut.iHealth);
             Assert.True(z.pos.X < 192f);
+
+            // A zombie loaded at a position reaches only as far as its 64x128 frame, not the wall-nut 92 px ahead.
+            Zombie placed = new Zombie { row = 1, bAlive = true };
+            placed.Load(new Vector2(100, 32));
+            placed.Update(Frame);
+            Assert.False(placed.CheckForFood());
         }
 
         [Fact]
@@ -276,6 +282,16 @@ namespace Plants_vs_Zombies_Retro.Tests
             Assert.Null(game.GetPlantFromSlot(1, 1));
             Assert.Equal(25, Game1.sun_amount);
 
+            Press(Keys.Space);
+            Assert.Equal(2, State);
+
+            // Two zombies reach the line in one frame: the one that the game over killed does not end the next game.
+            Zombie behind = AddZombieAt(2, 1);
+            behind.pos.X = -32.6f;
+            behind.Update(Frame);
+            AddZombieAt(3, 0);
+            game.RunOneFrame();
+            Assert.Equal(3, State);
             Press(Keys.Space);
             Assert.Equal(2, State);
         }
