@@ -22,7 +22,7 @@ namespace Plants_vs_Zombies_Retro
         Song backgroundSong;
         SpriteBatch spriteBatch;
         public static Rectangle viewportRect;
-        public static Zombie[] zombieList = new Zombie[128];
+        public static Zombie[] zombieList = new Zombie[Constants.maxZombies];
         public static Rectangle failTrigger;
         public static Plant[] plantList = new Plant[54];
         public static Plant[] plantArray;
@@ -37,7 +37,7 @@ namespace Plants_vs_Zombies_Retro
         Texture2D menuStart, menuQuit, menuSelect, menuResume, menuGameOver;
         SpriteFont menuFont;
 
-        int currentState = 1;
+        int currentState = Constants.state_mainmenu;
 
         KeyboardState prevKeyboardState = Keyboard.GetState();
 
@@ -117,16 +117,16 @@ namespace Plants_vs_Zombies_Retro
 
             switch (currentState)
             {
-                case 1: //main menu
-                case 3: //game over
+                case Constants.state_mainmenu:
+                case Constants.state_fail:
                     if (keyboardState.IsKeyDown(Keys.Space) && prevKeyboardState.IsKeyUp(Keys.Space) || keyboardState.IsKeyDown(Keys.Enter) && prevKeyboardState.IsKeyUp(Keys.Enter))
                     {
                         switch (selectedMenuOption)
                         {
-                            case 0:
-                                currentState = 2;
+                            case Constants.menu_start:
+                                currentState = Constants.state_game;
                                 break;
-                            case 1:
+                            case Constants.menu_exit:
                                 this.Exit();
                                 break;
                         }
@@ -142,10 +142,10 @@ namespace Plants_vs_Zombies_Retro
                         selectedMenuOption--;
                     }
 
-                    selectedMenuOption = (int)MathHelper.Clamp(selectedMenuOption, 0, 1);
+                    selectedMenuOption = (int)MathHelper.Clamp(selectedMenuOption, Constants.menu_start, Constants.menu_exit);
 
                     break;
-                case 2: //game state                                        
+                case Constants.state_game:
                     foreach (Plant p in plantList)
                     {
                         if (p != null)
@@ -159,7 +159,7 @@ namespace Plants_vs_Zombies_Retro
                         {
                             if (z.bAlive && z.boundingBox.Intersects(failTrigger))
                             {
-                                currentState = 3;
+                                currentState = Constants.state_fail;
                                 GameReset();
                             }
                             z.Update(gameTime);
@@ -167,7 +167,7 @@ namespace Plants_vs_Zombies_Retro
                     }
                     if (newZombieTime >= 45000)
                     {
-                        AddZombie(random.Next(0,100));
+                        AddZombie(random.Next(0, Constants.zombie_basic));
                         newZombieTime = 0f;
                     }
                     if (newSunTime >= 10000)
@@ -181,15 +181,15 @@ namespace Plants_vs_Zombies_Retro
                     newZombieTime += gameTime.ElapsedGameTime.Milliseconds;
                     newSunTime += gameTime.ElapsedGameTime.Milliseconds;
                     break;
-                case 4:
+                case Constants.state_pause:
                     if (keyboardState.IsKeyDown(Keys.Space) && prevKeyboardState.IsKeyUp(Keys.Space) || keyboardState.IsKeyDown(Keys.Enter) && prevKeyboardState.IsKeyUp(Keys.Enter))
                     {
                         switch (selectedMenuOption)
                         {
-                            case 0:
-                                currentState = 2;
+                            case Constants.menu_start:
+                                currentState = Constants.state_game;
                                 break;
-                            case 1:
+                            case Constants.menu_exit:
                                 this.Exit();
                                 break;
                         }
@@ -205,7 +205,7 @@ namespace Plants_vs_Zombies_Retro
                         selectedMenuOption--;
                     }
 
-                    selectedMenuOption = (int)MathHelper.Clamp(selectedMenuOption, 0, 1);
+                    selectedMenuOption = (int)MathHelper.Clamp(selectedMenuOption, Constants.menu_start, Constants.menu_exit);
                     break;
             }
 
@@ -235,7 +235,7 @@ namespace Plants_vs_Zombies_Retro
         public void IngameControls(KeyboardState keyboardState)
         {
             if (Keyboard.GetState().IsKeyDown(Keys.Escape))
-                currentState = 4;
+                currentState = Constants.state_pause;
             if (keyboardState.IsKeyDown(Keys.Right) && prevKeyboardState.IsKeyUp(Keys.Right))
                 slot.column++;
             if (keyboardState.IsKeyDown(Keys.Left) && prevKeyboardState.IsKeyUp(Keys.Left))
@@ -248,7 +248,7 @@ namespace Plants_vs_Zombies_Retro
             {
                 if (GetPlantFromSlot(slot.row, slot.column) == null)
                 {
-                    AddPlant(SelectPlant( Math.Abs(selectedPlant) % 4), slot.row, slot.column);
+                    AddPlant(SelectPlant( Math.Abs(selectedPlant) % Constants.num_of_plants), slot.row, slot.column);
                 }
             }
             if (keyboardState.IsKeyDown(Keys.Q) && prevKeyboardState.IsKeyUp(Keys.Q))
@@ -256,8 +256,8 @@ namespace Plants_vs_Zombies_Retro
             if (keyboardState.IsKeyDown(Keys.E) && prevKeyboardState.IsKeyUp(Keys.E))
                 selectedPlant++;
 
-            slot.column = (int)MathHelper.Clamp(slot.column, 1, 9);
-            slot.row = (int)MathHelper.Clamp(slot.row, 1, 6);
+            slot.column = (int)MathHelper.Clamp(slot.column, 1, Constants.maxColumns);
+            slot.row = (int)MathHelper.Clamp(slot.row, 1, Constants.maxRows);
 
             slot.pos = slot.GetLocationFromSlot();
         }
@@ -272,11 +272,11 @@ namespace Plants_vs_Zombies_Retro
 
             switch (currentState)
             {
-                case 1:
-                case 3:
+                case Constants.state_mainmenu:
+                case Constants.state_fail:
                     DrawMenu();
                     break;
-                case 2:
+                case Constants.state_game:
                     spriteBatch.Draw(GameBackgroundTex, new Vector2(0f, 0f), null, Color.White, 0f, new Vector2(0f,0f), 1f, SpriteEffects.None, 1f);
                     foreach (Plant p in plantList)
                     {
@@ -291,18 +291,18 @@ namespace Plants_vs_Zombies_Retro
                     }
                     slot.DrawEntity(spriteBatch);
 
-                    switch( Math.Abs(selectedPlant) % 4 )
+                    switch( Math.Abs(selectedPlant) % Constants.num_of_plants )
                     {
-                        case 0:
+                        case Constants.plant_sunflower:
                             spriteBatch.DrawString(menuFont, "Sunflower\n50", new Vector2(viewportRect.Width / 2, viewportRect.Top), Color.White);
                             break;
-                        case 1:
+                        case Constants.plant_peashooter:
                             spriteBatch.DrawString(menuFont, "Peashooter\n100", new Vector2(viewportRect.Width / 2, viewportRect.Top), Color.White);
                             break;
-                        case 2:
+                        case Constants.plant_wallnut:
                             spriteBatch.DrawString(menuFont, "Wallnut\n50", new Vector2(viewportRect.Width / 2, viewportRect.Top), Color.White);
                             break;
-                        case 3:
+                        case Constants.plant_mine:
                             spriteBatch.DrawString(menuFont, "Mine\n25", new Vector2(viewportRect.Width / 2, viewportRect.Top), Color.White);
                             break;
 
@@ -310,7 +310,7 @@ namespace Plants_vs_Zombies_Retro
 
                     spriteBatch.DrawString(menuFont, "Sun: " + sun_amount.ToString("00000"), new Vector2(1, 1), Color.White, 0f, new Vector2(0f, 0f), 1f, SpriteEffects.None, 0f);
                     break;
-                case 4:
+                case Constants.state_pause:
                     DrawMenu();
                     break;
             }
@@ -329,10 +329,10 @@ namespace Plants_vs_Zombies_Retro
 
             switch (selectedMenuOption)
             {
-                case 0:
+                case Constants.menu_start:
                     selectLoc = startLoc;
                     break;
-                case 1:
+                case Constants.menu_exit:
                     selectLoc = quitLoc;
                     break;
                 default:
@@ -341,12 +341,12 @@ namespace Plants_vs_Zombies_Retro
             }
             spriteBatch.Draw(MenuBackgroundTex, new Vector2(0f, 0f), null, Color.White, 0f, new Vector2(0f, 0f), 1f, SpriteEffects.None, 1f);
 
-            if (currentState == 3)
+            if (currentState == Constants.state_fail)
             {
                 spriteBatch.Draw(menuGameOver, gameOverLoc, Color.White);
             }
 
-            if (currentState == 4)
+            if (currentState == Constants.state_pause)
             {
                 spriteBatch.Draw(menuResume, startLoc, Color.White);
             }
@@ -381,11 +381,11 @@ namespace Plants_vs_Zombies_Retro
         public void AddZombie(int type)
         {
             Zombie nz;
-            if (type <= 15)
+            if (type <= Constants.zombie_bucket)
             {
                 nz = new BucketZombie();
             }
-            else if (type <= 35)
+            else if (type <= Constants.zombie_cone)
             {
                 nz = new TrafficConeZombie();
             }
@@ -428,13 +428,13 @@ namespace Plants_vs_Zombies_Retro
         {
             switch (num)
             {
-                case 0:
+                case Constants.plant_sunflower:
                     return new Sunflower();
-                case 1:
+                case Constants.plant_peashooter:
                     return new Peashooter();
-                case 2:
+                case Constants.plant_wallnut:
                     return new Wallnut();
-                case 3:
+                case Constants.plant_mine:
                     return new Mine();
             }
             return new Sunflower();
@@ -454,7 +454,7 @@ namespace Plants_vs_Zombies_Retro
 
         public int FindEmptyZombieSlot()
         {
-            for (int i = 0; i < 128; i++)
+            for (int i = 0; i < Constants.maxZombies; i++)
             {
                 if (zombieList[i] == null)
                     return i;
