@@ -142,7 +142,7 @@ namespace Plants_vs_Zombies_Retro
                         selectedMenuOption--;
                     }
 
-                    selectedMenuOption = (int)MathHelper.Clamp(selectedMenuOption, Constants.menu_start, Constants.menu_exit);
+                    selectedMenuOption = MathHelper.Clamp(selectedMenuOption, Constants.menu_start, Constants.menu_exit);
 
                     break;
                 case Constants.state_game:
@@ -205,7 +205,7 @@ namespace Plants_vs_Zombies_Retro
                         selectedMenuOption--;
                     }
 
-                    selectedMenuOption = (int)MathHelper.Clamp(selectedMenuOption, Constants.menu_start, Constants.menu_exit);
+                    selectedMenuOption = MathHelper.Clamp(selectedMenuOption, Constants.menu_start, Constants.menu_exit);
                     break;
             }
 
@@ -256,8 +256,8 @@ namespace Plants_vs_Zombies_Retro
             if (keyboardState.IsKeyDown(Keys.E) && prevKeyboardState.IsKeyUp(Keys.E))
                 selectedPlant++;
 
-            slot.column = (int)MathHelper.Clamp(slot.column, 1, Constants.maxColumns);
-            slot.row = (int)MathHelper.Clamp(slot.row, 1, Constants.maxRows);
+            slot.column = MathHelper.Clamp(slot.column, 1, Constants.maxColumns);
+            slot.row = MathHelper.Clamp(slot.row, 1, Constants.maxRows);
 
             slot.pos = slot.GetLocationFromSlot();
         }

@@ -32,7 +32,7 @@ namespace Plants_vs_Zombies_Retro
         public override void DrawEntity(SpriteBatch spriteBatch)
         {
             if(bAlive && !explosion.bAlive)
-                spriteBatch.Draw(TexSprite, GetLocationFromSlot(), new Rectangle?(GetCurrentFrame(currentAnim, currentFrame)), Color.White, 0f, new Vector2(0f,0f), 1f, SpriteEffects.None, 0.9f);
+                spriteBatch.Draw(TexSprite, GetLocationFromSlot(), GetCurrentFrame(currentAnim, currentFrame), Color.White, 0f, new Vector2(0f,0f), 1f, SpriteEffects.None, 0.9f);
             if(explosion.bAlive)
                 explosion.DrawEntity(spriteBatch);
         }

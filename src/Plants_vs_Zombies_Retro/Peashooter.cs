@@ -103,7 +103,7 @@ namespace Plants_vs_Zombies_Retro
             }
 
             if(bAlive)
-                spriteBatch.Draw(TexSprite, GetLocationFromSlot(), new Rectangle?(GetCurrentFrame(currentAnim, currentFrame)), Color.White, 0f, new Vector2(0f,0f), 1f, SpriteEffects.None, 0.9f);
+                spriteBatch.Draw(TexSprite, GetLocationFromSlot(), GetCurrentFrame(currentAnim, currentFrame), Color.White, 0f, new Vector2(0f,0f), 1f, SpriteEffects.None, 0.9f);
         }
 
         private bool CanFire()

@@ -27,15 +27,13 @@ namespace Plants_vs_Zombies_Retro
             if (!Game1.viewportRect.Contains(p))
                 this.bAlive = false;
 
-            Plant realOwner = (Plant)owner;
-
             foreach (Zombie z in Game1.zombieList)
             {
                 if (z != null)
                 {
                     if (this.boundingBox.Intersects(z.boundingBox))
                     {
-                        if (realOwner.row == z.row)
+                        if (owner.row == z.row)
                         {
                             z.TakeDamage(10);
                             bAlive = false;
